@@ -137,10 +137,11 @@ public class InhibitorManager : UnitManager
 	
 	public override void DestroyUnit(bool explosionEffect, float scale, bool manual)
 	{
+		// The field is withdrawn first: DeployField does nothing once the unit is destroyed.
+		this.DeployField(false);
 		base.DestroyUnit(explosionEffect, scale, manual);
 		
 		GameSpace.instance.inhibitors.Remove(this);
-		this.DeployField(false);
 		
 		bool GUIDSet = false;
 		// The inhibited flag is read before it is cleared, because the stat update below depends

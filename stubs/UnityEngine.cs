@@ -138,10 +138,6 @@ namespace UnityEngine
 			{
 				Component clone = (Component)component.Copy();
 				clone.gameObject = copy;
-				if(clone is MonoBehaviour)
-				{
-					((MonoBehaviour)clone).started = false;
-				}
 				copy.components.Add(clone);
 				cloned.Add(clone);
 			}

@@ -137,7 +137,8 @@ public class LandingPadManager : UnitManager
 	}
 	
 	/// <summary>
-	/// The aircraft is created only once and kept inactive until BuildComplete turns it on.
+	/// The aircraft is created only once, with the pad's enabled and armed state, and kept inactive
+	/// while the pad is being built; BuildComplete then turns it on.
 	/// </summary>
 	public void CreateAircraft()
 	{
@@ -147,7 +148,9 @@ public class LandingPadManager : UnitManager
 			FlyManager flyManager = this.flyingUnit.GetComponent<FlyManager>();
 			flyManager.health = flyManager.MAX_HEALTH;
 			flyManager.isBuilding = false;
-			this.flyingUnit.SetActiveRecursively(false);
+			flyManager.enabled = this.enabled;
+			flyManager.armed = this.armed;
+			this.flyingUnit.SetActiveRecursively(!this.isBuilding);
 			
 			flyManager.landingPadManager = this;
 		}

@@ -272,21 +272,26 @@ public class LandingPadTests : SceneTest
 	}
 	
 	[Fact]
-	public void SaveAndLoad_KeepBothRoutesAndAutoLaunch()
+	public void SaveAndLoad_KeepBothRoutesAutoLaunchAndTheAircraftsState()
 	{
 		LandingPadManager saved = this.Pad();
 		saved.SetStart(20, 10);
 		saved.SetFinish(20, 20);
 		saved.SetTempStart(30, 30);
 		saved.autoLaunch = true;
+		saved.enabled = false;
+		saved.armed = false;
 		XmlDocument doc = new XmlDocument();
 		XmlNode node = saved.WriteXML(doc);
 		Assert.Equal("LandingPad", node.Name);
 		
+		// ReadXML runs before Start; the built pad's aircraft comes out active, disabled and disarmed.
 		LandingPadManager loaded = this.Place<StrafeDroneLandingPadManager>(new GameObject("pad"), 0, 0);
-		Frames(1);
 		loaded.ReadXML(node);
+		Frames(1);
 		Assert.True(loaded.autoLaunch);
+		Assert.True(loaded.flyingUnit.active);
+		Assert.False(Aircraft(loaded).enabled || Aircraft(loaded).armed);
 		Assert.Equal(node.OuterXml, loaded.WriteXML(new XmlDocument()).OuterXml);
 		Assert.Equal(this.World(20, 20) + new Vector3(0, 0, -0.01f), Deployed()[3].transform.position);
 		Assert.True(Shown(Pending()[2]));

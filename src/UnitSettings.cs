@@ -567,13 +567,14 @@ public class UnitSettings {
 	}
 
 	/// <summary>
-	/// Loads everything through ReadXML. The loop afterwards builds each UnitData as a local value
-	/// only, and as the UnitData note explains, nothing is stored back into unitData.
+	/// Loads everything through ReadXML, then makes every unit unlimited with a count of 0, keeping
+	/// its loaded cost.
 	/// </summary>
 	public static void PreTemporaryReadXML(XmlNode node){
 		ReadXML (node);
 		foreach(KeyValuePair<string, UnitSettings.UnitData> k in UnitSettings.unitData){
 			UnitSettings.UnitData data = new UnitSettings.UnitData(-1, k.Value.cost, 0);
+			UnitSettings.unitData[k.Key] = data;
 		}
 	}
 

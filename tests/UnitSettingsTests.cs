@@ -121,8 +121,12 @@ public class UnitSettingsTests : SceneTest
 		Assert.Equal(1, UnitSettings.GetPlayerUnitBuildCount(UnitSettings.UNIT_SNIPER));
 		Assert.Equal(1, UnitSettings.GetEnemyKilledCount(UnitSettings.UNIT_RUNNER));
 		
+		// The pre-read makes every unit unlimited and uncounted, at its saved cost.
 		UnitSettings.Init();
+		UnitSettings.SetUnitCount(UnitSettings.UNIT_THOR, 1);
 		UnitSettings.PreTemporaryReadXML(doc);
+		Assert.Equal(-1, UnitSettings.GetUnitLimit(UnitSettings.UNIT_THOR));
+		Assert.Equal(0, UnitSettings.GetUnitCount(UnitSettings.UNIT_THOR));
 		Assert.Equal(400, UnitSettings.GetUnitCost(UnitSettings.UNIT_THOR));
 		Assert.Equal(3, UnitSettings.techLimits["TechFireRate"]);
 	}

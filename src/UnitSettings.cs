@@ -401,7 +401,7 @@ public class UnitSettings {
 	/// </summary>
 	public static int GetUnitLimit(string unit){
 		try{
-			UnitData u = (UnitData)unitData[unit];
+			UnitData u = unitData[unit];
 			return u.limit;
 		} catch(Exception) {
 		}
@@ -413,7 +413,7 @@ public class UnitSettings {
 	/// </summary>
 	public static int GetUnitCost(string unit, int projectedCount = 0){
 		try {
-			UnitData u = (UnitData)unitData[unit];
+			UnitData u = unitData[unit];
 			return u.cost;
 		} catch(Exception) {
 		}
@@ -422,7 +422,7 @@ public class UnitSettings {
 
 	public static int GetUnitCount(string unit){
 		try {
-			UnitData u = (UnitData)unitData[unit];
+			UnitData u = unitData[unit];
 			return u.count;
 		} catch(Exception) {
 		}
@@ -436,7 +436,7 @@ public class UnitSettings {
 	/// </summary>
 	public static int GetRemainingCount(string unit){
 		try{
-			UnitData u = (UnitData)unitData[unit];
+			UnitData u = unitData[unit];
 			if(u.limit < 0){
 				return int.MaxValue;
 			}
@@ -454,7 +454,7 @@ public class UnitSettings {
 	public static void SetUnitLimit(string unit, int limit){
 		try{
 			if(unitData.ContainsKey(unit)){
-				UnitData u = (UnitData)unitData[unit];
+				UnitData u = unitData[unit];
 				u.limit = limit;
 				unitData[unit] = u;
 				BuildHandlers.UpdateBuildLabels();
@@ -466,7 +466,7 @@ public class UnitSettings {
 	public static void SetUnitData(string unit, int limit, int cost){
 		try{
 			if(unitData.ContainsKey(unit)){
-				UnitData u = (UnitData)unitData[unit];
+				UnitData u = unitData[unit];
 				u.limit = limit;
 				u.cost = cost;
 				unitData[unit] = u;
@@ -480,7 +480,7 @@ public class UnitSettings {
 	/// </summary>
 	public static void SetUnitCount(string unit, int count){
 		try{
-			UnitData u = (UnitData)unitData[unit];
+			UnitData u = unitData[unit];
 			u.count = count;
 			unitData[unit] = u;
 		} catch(Exception) {
@@ -493,7 +493,7 @@ public class UnitSettings {
 	/// </summary>
 	public static void IncrementUnitCount(string unit){
 		try{
-			UnitData u = (UnitData)unitData[unit];
+			UnitData u = unitData[unit];
 			u.count = u.count + 1;
 			unitData[unit] = u;
 			BuildHandlers.UpdateBuildLabels();
@@ -503,7 +503,7 @@ public class UnitSettings {
 
 	public static void DecrementUnitCount(string unit){
 		try{
-			UnitData u = (UnitData)unitData[unit];
+			UnitData u = unitData[unit];
 			u.count = u.count - 1;
 			unitData[unit] = u;
 			BuildHandlers.UpdateBuildLabels();
@@ -573,8 +573,7 @@ public class UnitSettings {
 	public static void PreTemporaryReadXML(XmlNode node){
 		ReadXML (node);
 		foreach(KeyValuePair<string, UnitSettings.UnitData> k in UnitSettings.unitData){
-			UnitSettings.UnitData data = new UnitSettings.UnitData(-1, k.Value.cost, 0);
-			UnitSettings.unitData[k.Key] = data;
+			UnitSettings.unitData[k.Key] = new UnitSettings.UnitData(-1, k.Value.cost, 0);
 		}
 	}
 

@@ -143,12 +143,12 @@ public class InhibitorManager : UnitManager
 		
 		GameSpace.instance.inhibitors.Remove(this);
 		
-		bool GUIDSet = false;
+		bool wasInhibited = false;
 		// The inhibited flag is read before it is cleared, because the stat update below depends
 		// on the old value.
 		if(GameSpace.systemGUIDToUninhibit != null)
 		{
-			GUIDSet = InhibitedManager.GetInhibited(GameSpace.systemGUIDToUninhibit);
+			wasInhibited = InhibitedManager.GetInhibited(GameSpace.systemGUIDToUninhibit);
 			InhibitedManager.SetInhibited(GameSpace.systemGUIDToUninhibit, false);
 		}
 		
@@ -157,18 +157,18 @@ public class InhibitorManager : UnitManager
 		// so they don't all disable, but the 200 achievement is still satisfied
 		if(!manual && SectorManager.ID == 200)
 		{
-			int inhibited2 = InhibitedManager.GetInhibitedCount("200");
+			int inhibitedCount = InhibitedManager.GetInhibitedCount("200");
 			int stat = CW3SteamAchievements.instance.GetStat("STAT_INHIBITORS").val;
 			
 			// -1 means no progress is reported. Values above 50 are also not reported.
 			int newStat = 0;
-			if(stat < inhibited2)
+			if(stat < inhibitedCount)
 			{
-				CW3SteamAchievements.instance.SetStat("STAT_INHIBITORS", inhibited2);
+				CW3SteamAchievements.instance.SetStat("STAT_INHIBITORS", inhibitedCount);
 				
-				newStat = inhibited2;
+				newStat = inhibitedCount;
 			}
-			else if(GUIDSet)
+			else if(wasInhibited)
 			{
 				newStat = CW3SteamAchievements.instance.AddToStat("STAT_INHIBITORS", 1);
 			}

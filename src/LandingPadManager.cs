@@ -236,8 +236,7 @@ public class LandingPadManager : UnitManager
 		
 		if(this.flyingUnit != null)
 		{
-			FlyManager fm = this.flyingUnit.GetComponent<FlyManager>();
-			fm.DestroyUnit(manual);
+			this.flyingUnit.GetComponent<FlyManager>().DestroyUnit(manual);
 		}
 		
 		base.DestroyUnit(explosionEffect, scale, manual);

@@ -40,7 +40,7 @@ public class MessageArtifactManager : UnitManager
 	{
 		GameObject messageDialog = (GameObject)GameObject.Instantiate(messageDialogPrefab);
 		messageDialog.transform.parent = UberFind.Find("UI Root (2D)", "MessageDialogPanel").transform;
-		messageDialog.transform.localScale = new Vector3(1, 1, 1);
+		messageDialog.transform.localScale = Vector3.one;
 		messageDialog.transform.localPosition = new Vector3(0, 0, -1);
         
 		this.mdm = messageDialog.GetComponent<MessageDialogManager>();
